@@ -89,13 +89,15 @@ public class Controller : MonoBehaviour
 		work_stock_truck,
 		super_stock_truck,
 		super_semi,
+		_26k,
 	}
     public enum Pull_Statuses
     {
         idle,
         starting,
         pulling,
-        finished
+        finished,
+        ready
     }
 
     //LIGHTING & LIGHTMAP VALUES
