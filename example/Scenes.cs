@@ -94,6 +94,8 @@ public static class Scenes {
         GameObject gc_object = new GameObject("GarageController") { tag = "GarageController" };
         GarageController gc = gc_object.AddComponent<GarageController>();
         Strings(gc);
+        // The inspector's starting money, which a save replaces.
+        gc.player_money = 100000;
         gc.scene_controller = scene_controller;
         gc.garage_music = gc_object.AddComponent<AudioSource>();
         gc.garage_music.clip = Clip("garage_music", 120);

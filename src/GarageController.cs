@@ -95,7 +95,7 @@ public class GarageController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Classes after Super Farm return super_farm_points rather than their own counters.
+	/// Returns the class points of chosen_class; an unknown class gives 0.
 	/// </summary>
 	public int GetClassPoints() {
 		if(string.Equals(chosen_class, "Work Stock Truck")) {
@@ -107,15 +107,15 @@ public class GarageController : MonoBehaviour {
 		} else if(string.Equals(chosen_class, "Super Farm")) {
 			return super_farm_points;
 		} else if(string.Equals(chosen_class, "Super Stock")) {
-			return super_farm_points;
+			return super_stock_points;
 		} else if(string.Equals(chosen_class, "Limited Modified")) {
-			return super_farm_points;
+			return limited_modified_points;
         } else if (string.Equals(chosen_class, "Unlimited Modified")) {
-                return super_farm_points;
+                return unlimited_modified_points;
 		} else if(string.Equals(chosen_class, "Mini Modified")) {
-			return super_farm_points;
-		} else if(string.Equals(chosen_class, "Garden Tractor")) {
-			return super_farm_points;
+			return mini_modified_points;
+		} else if(string.Equals(chosen_class, "Garden")) {
+			return garden_points;
 		}
 
 		return 0;
@@ -155,9 +155,8 @@ public class GarageController : MonoBehaviour {
 
 		VehicleStats vs = GetVehicleStats(vehicle_name);
 		
-		// Requires strictly more money than the price; an exact balance is refused. Returns 0 on
-		// success and 1 otherwise.
-		if(player_money > GetVehiclePrice(chosen_class)) {
+		// Money equal to the price or more buys the vehicle. Returns 0 on success and 1 otherwise.
+		if(player_money >= GetVehiclePrice(chosen_class)) {
 			player_money -= GetVehiclePrice(chosen_class);
 			vs.is_owned = true;
 			
@@ -343,7 +342,27 @@ public class GarageController : MonoBehaviour {
 	}
 
 	public int GetVehiclePrice(string chosen_class) {
-        return 0;
+		if(string.Equals(chosen_class, "Garden")) {
+			return 50000;
+		} else if(string.Equals(chosen_class, "Work Stock Truck")) {
+			return 75000;
+		} else if(string.Equals(chosen_class, "Super Farm")) {
+			return 75000;
+		} else if(string.Equals(chosen_class, "Mini Modified")) {
+			return 100000;
+		} else if(string.Equals(chosen_class, "Super Stock Truck")) {
+			return 150000;
+		} else if(string.Equals(chosen_class, "Super Stock")) {
+			return 150000;
+		} else if(string.Equals(chosen_class, "Limited Modified")) {
+			return 250000;
+		} else if(string.Equals(chosen_class, "Super Semi")) {
+			return 360000;
+		} else if(string.Equals(chosen_class, "Unlimited Modified")) {
+			return 360000;
+		}
+
+		return 0;
 	}
 
 	/// <summary>
