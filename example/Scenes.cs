@@ -10,15 +10,15 @@ using Object = UnityEngine.Object;
 public static class Scenes {
     public const int VehicleLayer = 8;
 
-    // Per class: vehicle mass (kg), idle and top revs, drive force (N) and top speed (m/s).
+    // Per class: vehicle mass (kg), idle and top revs, drive force (N) and tyre speed at top revs (m/s).
     static readonly Dictionary<string, float[]> class_values = new Dictionary<string, float[]> {
         { "Work Stock Truck", new float[] { 3500, 800, 4000, 40100, 9 } },
         { "Super Stock Truck", new float[] { 4000, 900, 6000, 44400, 10 } },
         { "Super Semi", new float[] { 9000, 700, 4000, 85400, 8 } },
-        { "Super Farm", new float[] { 5000, 800, 4500, 29800, 8 } },
-        { "Super Stock", new float[] { 6000, 900, 5500, 35500, 9 } },
-        { "Limited Modified", new float[] { 3000, 1000, 8000, 41300, 11 } },
-        { "Unlimited Modified", new float[] { 3500, 1000, 9000, 41300, 12 } },
+        { "Super Farm", new float[] { 5000, 800, 4500, 29800, 12 } },
+        { "Super Stock", new float[] { 6000, 900, 5500, 35500, 12 } },
+        { "Limited Modified", new float[] { 3000, 1000, 8000, 41300, 14 } },
+        { "Unlimited Modified", new float[] { 3500, 1000, 9000, 41300, 15 } },
         { "Mini Modified", new float[] { 1500, 1000, 8000, 14400, 10 } },
         { "Garden", new float[] { 600, 900, 3600, 8000, 7 } },
     };

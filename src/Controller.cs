@@ -170,6 +170,9 @@ public class Controller : MonoBehaviour
 			case "Super Stock":
 				pulling_class = Pull_Classes.super_stock;
 				break;
+			case "Limited Modified":
+				pulling_class = Pull_Classes.limited_modified;
+				break;
 			case "Unlimited Modified":
 				pulling_class = Pull_Classes.unlimited_modified;
 				break;
@@ -392,9 +395,8 @@ public class Controller : MonoBehaviour
 
     void Update()
     {
-        // TimeSpan.Milliseconds is only the millisecond component (0-999), so a frame gap of 1.2 s
-        // reads as 0.2 s; this is not total elapsed time.
-        real_deltatime = System.DateTime.Now.Subtract(last_dt).Milliseconds / 1000f;
+        // The whole wall-clock gap since the last frame, in seconds.
+        real_deltatime = (float)System.DateTime.Now.Subtract(last_dt).TotalMilliseconds / 1000f;
         last_dt = System.DateTime.Now;
         // Time scale eases halfway toward wall-clock time over smoothed frame time and is clamped
         // to 1..90, so the game never runs slower than real time. With a 20 fps cap, a real 0.1 s

@@ -96,6 +96,7 @@ public class SceneController : MonoBehaviour {
     }
 
     public void SwitchSceneGarage() {
+        Application.LoadLevel("Garage");
     }
 
     private void onBillerReady(UnibillState state) {

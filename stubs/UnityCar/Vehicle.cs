@@ -46,7 +46,7 @@ public class Drivetrain : MonoBehaviour {
     public float minRPM = 800f, maxRPM = 6000f;
     // The push at full throttle and full grip, held up to launchSpeed (m/s) and falling with speed
     // above it (the engine's power); the tyres' speed at full revs.
-    public float driveForce = 20000f, launchSpeed = 2f, topSpeed = 10f;
+    public float driveForce = 20000f, launchSpeed = 4f, topSpeed = 10f;
     public Wheel[] poweredWheels;
     public float rpm, throttle, velo, wheelTireVelo, engine_temp, turbo_psi;
     CarController car;
