@@ -53,8 +53,6 @@ namespace UnityEngine {
             Engine.objects.Add(this);
         }
 
-        public GameObject() : this("New Game Object") { }
-
         public Transform transform { get { return own_transform; } }
         public bool activeSelf { get { return active; } }
         public bool activeInHierarchy { get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
@@ -121,7 +119,6 @@ namespace UnityEngine {
         public override string name { get { return owner.name; } set { owner.name = value; } }
 
         public T GetComponent<T>() where T : Component { return owner.GetComponent<T>(); }
-        public T[] GetComponentsInChildren<T>() where T : Component { return owner.GetComponentsInChildren<T>(); }
 
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
         public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
