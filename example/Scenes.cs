@@ -109,7 +109,9 @@ public static class Scenes {
             "quality_high", "arena_loading_screen", "PurchasedContainer", "NotPurchasedContainer", "vehicle_name",
             "purchase_container_message", "class_points", "state_points", "regional_points", "national_points", "grand_national_points");
         foreach (FieldInfo f in typeof(GarageMenuController).GetFields()) {
-            if (f.Name.EndsWith("_purchase_label")) Widgets(gmc, ui, f.Name);
+            if (!f.Name.EndsWith("_purchase_label")) continue;
+            Widgets(gmc, ui, f.Name);
+            ((GameObject)f.GetValue(gmc)).SetActive(false);
         }
         Widgets(gmc, gmc.NotPurchasedContainer.transform, "purchase_price");
         Widgets(gmc, gmc.PurchasedContainer.transform, "engine_blocks_1", "engine_blocks_2", "engine_blocks_3", "fi_blocks_1",
@@ -120,9 +122,9 @@ public static class Scenes {
             "engine_powerturbine_label", "turbo_blades_label", "turbo_intercooler_label", "sc_manifold_label",
             "sc_compressor_label", "FISwitcher", "FILabel", "sparkplugs_label", "ignition_controller_label", "injectors_label",
             "fass_label", "nozzles_label");
-        foreach (FieldInfo f in typeof(GarageMenuController).GetFields()) {
-            if (f.Name.EndsWith("_purchase_label") || f.Name.EndsWith("Container") || f.Name == "arena_loading_screen") ((GameObject)f.GetValue(gmc)).SetActive(false);
-        }
+        gmc.arena_loading_screen.SetActive(false);
+        gmc.PurchasedContainer.SetActive(false);
+        gmc.NotPurchasedContainer.SetActive(false);
         gmc.money_purchased_label.gameObject.SetActive(false);
         gmc.purchase_container_message.gameObject.SetActive(false);
     }
