@@ -199,6 +199,9 @@ public static class Scenes {
         GameObject sled = new GameObject("Sled");
         SledController s = sled.AddComponent<SledController>();
         sled.AddComponent<Rigidbody>().isKinematic = true;
+        BoxCollider body = sled.AddComponent<BoxCollider>();
+        body.size = new Vector3(2.5f, 2f, 6f);
+        body.center = new Vector3(0f, 1f, 0f);
         // The inspector's values for the default class.
         s.start_mass = 10000;
         s.mass_to_add = 16000;

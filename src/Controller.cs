@@ -219,9 +219,10 @@ public class Controller : MonoBehaviour
         if (!pulloff_round)
         {
             #region lightmap
-            // Two separate System.Random instances created in the same instant can share a
+            // One generator gives both rolls: two created in the same instant can share a
             // time-based seed, which would tie the lighting and moisture rolls together.
-            int day_night_rand_num = new System.Random().Next(100);
+            System.Random rand = new System.Random();
+            int day_night_rand_num = rand.Next(100);
 
             if ((day_night_rand_num % 2) == 0)
             {
@@ -234,7 +235,7 @@ public class Controller : MonoBehaviour
                 sc.day_lm = day_lm;
             }
 
-            int wet_rand_num = new System.Random().Next(100);
+            int wet_rand_num = rand.Next(100);
 
             if ((wet_rand_num % 2) == 0)
             {
@@ -458,8 +459,8 @@ public class Controller : MonoBehaviour
                 num2 = 0f;
             }
 
-            // The pull ends after more than 1 s continuously below 0.5 m/s, but the timer is not
-            // reset if speed recovers, so short stalls add up.
+            // The pull ends after more than 1 s continuously below 0.5 m/s; the timer restarts
+            // when speed recovers.
             if (Mathf.Abs(dt.velo) < 0.5f)
             {
                 finish_timer += Time.deltaTime;
@@ -469,6 +470,10 @@ public class Controller : MonoBehaviour
                     pulling_status = Pull_Statuses.finished;
                     finish_timer = 0.0f;
                 }
+            }
+            else
+            {
+                finish_timer = 0.0f;
             }
         }
 
@@ -502,11 +507,10 @@ public class Controller : MonoBehaviour
 
         if (pulling_status == Pull_Statuses.starting || pulling_status == Pull_Statuses.pulling)
         {
-            // ~NameToLayer inverts a layer index, not a 1 << layer bit mask, so the set of layers
-            // these side rays hit is not exactly "all but VehicleLayer". The rays run 90 units
-            // down each lane edge at x = 5.8 and -5.9.
-            if (Physics.Raycast(new Vector3(5.8f, 1f, 0f), Vector3.forward, 90f, ~LayerMask.NameToLayer("VehicleLayer")) ||
-                Physics.Raycast(new Vector3(-5.9f, 1f, 0f), Vector3.forward, 90f, ~LayerMask.NameToLayer("VehicleLayer")))
+            // The side rays hit every layer but VehicleLayer. The rays run 90 units down each lane
+            // edge at x = 5.8 and -5.9.
+            if (Physics.Raycast(new Vector3(5.8f, 1f, 0f), Vector3.forward, 90f, ~(1 << LayerMask.NameToLayer("VehicleLayer"))) ||
+                Physics.Raycast(new Vector3(-5.9f, 1f, 0f), Vector3.forward, 90f, ~(1 << LayerMask.NameToLayer("VehicleLayer"))))
             {
                 Debug.Log("OOB!");
                 message_label.gameObject.SetActive(true);

@@ -309,10 +309,9 @@ public class GarageController : MonoBehaviour {
 		foreach(var v in vehicle_stats) {
 			string key = v.name;
 			
-			// Stops at the first vehicle without a saved entry, so later vehicles keep their
-			// defaults even if they were saved.
+			// A vehicle without a saved entry keeps its defaults; later vehicles still load.
 			if(!PlayerPrefs.HasKey(key + ":is_owned"))
-				break;
+				continue;
 			
 			v.is_owned = Convert.ToBoolean(PlayerPrefs.GetInt(key + ":is_owned"));
 			

@@ -162,7 +162,7 @@ public class SoundController : MonoBehaviour
         Vector3 enginePos = Vector3.zero;
         if (enginePosition != null)
         {
-            enginePos = enginePosition.transform.position;
+            enginePos = transform.InverseTransformPoint(enginePosition.transform.position);
         }
 
         //AudioSourcen exist once per vehicle:
@@ -434,8 +434,6 @@ public class SoundController : MonoBehaviour
         //Stopping
         if(stop_stopping)
         {
-            engineStopSource.volume = 0;
-
             engineStopSource.volume = Mathf.Lerp(engineStopSource.volume, 0.0f, 0.1f);
 
             if (engineStopSource.volume < 0.01f)
@@ -489,14 +487,19 @@ public class SoundController : MonoBehaviour
     public void Explosion()
     {
         exploded = true;
-        engineExplosionSource.volume = 0.5f;
-        engineExplosionSource.Play();
+        if (engineExplosionSource != null)
+        {
+            engineExplosionSource.volume = 0.5f;
+            engineExplosionSource.Play();
+        }
 
         engineStartSource.Stop();
         enginePullSource.Stop();
         engineStopSource.Stop();
 
         idle = false;
+        starting = false;
+        pulling = false;
         start_idle = false;
         start_starting = false;
         start_pulling = false;

@@ -52,6 +52,7 @@ public class VehicleController : MonoBehaviour {
                     controller.pulling_status = Controller.Pull_Statuses.finished;
                 }
             } else if (controller.pulling_status.Equals(Controller.Pull_Statuses.ready) && acc.throttleInput < 0.25 && acc.clutchInput < 0.75f) {
+                throttle_timer += Time.deltaTime;
                 if (throttle_timer > 3.0f) {
                     controller.pulling_status = Controller.Pull_Statuses.finished;
                 }

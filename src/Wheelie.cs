@@ -97,13 +97,11 @@ public class Wheelie : MonoBehaviour {
 			// 4.9 per second.
 			rotation_speed=(1f-(rotation_amount+0.1f)/max_angle)*10f*Time.deltaTime;
 			if(is_mini) rotation_speed*=2f;
+			// The step is cut to keep the total within 0..max_angle, and the frame turns by that step.
+			rotation_speed=Mathf.Clamp(rotation_amount+rotation_speed,0f,max_angle)-rotation_amount;
 			rotation_amount+=rotation_speed;
 			rotation_amount=Mathf.Clamp(rotation_amount,0f,max_angle);
-			// The step that reaches max_angle is added to the total but not applied to the frame.
-			if(rotation_amount!=max_angle){
-			
 			frame.RotateAround(wheel_rear.transform.position, Vector3.left,rotation_speed);
-			}
 		}
 		
 		else if((force_down && rotation_amount>0) || (rotation_amount>0)){
@@ -118,6 +116,8 @@ public class Wheelie : MonoBehaviour {
 				rotation_speed=(rotation_amount+0.1f)/max_angle*20f*Time.deltaTime;
 				if(is_mini) rotation_speed*=2f;
 			}
+				// The last step takes off only what is left, so the frame comes back level.
+				rotation_speed=Mathf.Clamp(rotation_speed,0f,rotation_amount);
 				rotation_amount-=rotation_speed;
 				// Turns about the rear wheel, so the front goes down while the rear stays put.
 				frame.RotateAround(wheel_rear.transform.position,Vector3.left,-1f*rotation_speed);
@@ -140,7 +140,7 @@ public class Wheelie : MonoBehaviour {
 		if(whl.wheelTireVelo>=5){
 			// Sways toward a random side each frame. The blend weight is 0.1 when wheelTireVelo is
 			// 10.
-			if(Random.Range(0,10)>5) frame.parent.rotation = Quaternion.Slerp(frame.parent.rotation, rotate_right,0.1f*(whl.wheelTireVelo/10f));
+			if(Random.Range(0,10)>4) frame.parent.rotation = Quaternion.Slerp(frame.parent.rotation, rotate_right,0.1f*(whl.wheelTireVelo/10f));
 			else
 			frame.parent.rotation = Quaternion.Slerp(frame.parent.rotation, rotate_left,0.1f*(whl.wheelTireVelo/10f));
 		}

@@ -25,6 +25,7 @@ public class GarageTests : World {
             g.quality_level = 1;
             g.super_farm_points = 7;
             Own(g, "DodgeRam");
+            Own(g, "IH1066");
             g.GetVehicleStats("DodgeRam").fi_level_2 = 3;
         });
         Assert.Equal(123456, gc.player_money);
@@ -40,6 +41,12 @@ public class GarageTests : World {
         Assert.Equal(1, QualitySettings.GetQualityLevel());
         Assert.NotNull(GameObject.FindWithTag("SceneController").GetComponent<SceneController>());
         Assert.Contains("MM_turbine", Get<GarageMenuController>().turbine_vehicles);
+        // A vehicle that the save doesn't hold, as one added later, keeps its defaults; the rest load.
+        Assert.Equal("DodgeRam", gc.vehicle_stats[0].name);
+        File.WriteAllLines(prefs, File.ReadAllLines(prefs).Where(l => !l.StartsWith("DodgeRam:")));
+        Start();
+        Assert.False(gc.VehicleOwned("DodgeRam"));
+        Assert.True(gc.VehicleOwned("IH1066"));
     }
 
     [Fact]

@@ -9,9 +9,15 @@ public class TrackTests : World {
     SceneController sc { get { return GameObject.FindWithTag("SceneController").GetComponent<SceneController>(); } }
 
     // From the garage to the track as the program joins them; the scene as the roll gave it, or
-    // as asked. No breakdown unless a test asks for one.
-    void Arrive(string vehicle, string level = "County", string scene = null, params string[] options) {
+    // as asked; the vehicle's prefab as built, or as changed by prefab. No breakdown unless a test
+    // asks for one.
+    void Arrive(string vehicle, string level = "County", string scene = null, System.Action<GameObject> prefab = null, params string[] options) {
         Start(options.Concat(new[] { "--seed", "4" }).ToArray());
+        if (prefab != null) {
+            string path = sc.vehicle_resources[vehicle] + vehicle;
+            GameObject built = (GameObject)Resources.Load(path);
+            Engine.Prefab(path, () => { prefab(built); return built; });
+        }
         Do("SelectVehicle" + vehicle, "Select" + level.Replace(" ", ""));
         if (scene != null && Application.loadedLevelName != scene) {
             sc.is_indoor_arena = scene == "Track_Indoors";
@@ -214,9 +220,18 @@ public class TrackTests : World {
 
     [Fact]
     public void TheEngineSoundFollowsThePull() {
-        Arrive("NH120");
-        Do("PullButton");
+        // A prefab that sits off the origin, its engine sound placed at the engine.
+        Arrive("NH120", prefab: p => {
+            p.transform.position = new Vector3(0, 0.5f, 0);
+            GameObject engine = new GameObject("engine");
+            engine.transform.parent = p.transform;
+            engine.transform.localPosition = new Vector3(0, 1, 2);
+            p.GetComponent<SoundController>().enginePosition = engine;
+        });
         SoundController sound = c.vehicle.GetComponent<SoundController>();
+        AudioSource[] sources = c.vehicle.GetComponentsInChildren<AudioSource>();
+        Assert.All(sources, a => Assert.Equal(sound.enginePosition.transform.position.ToString(), a.transform.position.ToString()));
+        Do("PullButton");
         var phases = new List<string> { "idle" };
         System.Func<string> phase = () => sound.idle ? "idle" : sound.starting ? "starting" : sound.pulling ? "pulling" : sound.stopping ? "stopping" : "";
         PullUntil(() => {
@@ -224,6 +239,9 @@ public class TrackTests : World {
             return phases.Count == 5;
         });
         Assert.Equal(new[] { "idle", "starting", "pulling", "stopping", "idle" }, phases);
+        // The stop clip's tail fades out under the idle loops.
+        AudioSource stop = sources.Single(a => a.clip == sound.engineStop);
+        Assert.True(stop.isPlaying && stop.volume > 0.1f);
     }
 
     [Fact]
@@ -259,6 +277,13 @@ public class TrackTests : World {
         Transform shadow = c.vehicle.GetComponentsInChildren<BlobShadowController>()[0].transform;
         Assert.Equal(c.vehicle.transform.position.y + 8.246965f, shadow.position.y, 3);
         Assert.Equal(Mathf.Clamp(c.sled.position.z / 60 * 6, 0, 6), Get<SledBox>().transform.localPosition.z, 3);
+        // A long frame mid-lift takes the front to max_angle at once; the frame tilts by what is
+        // counted, and comes back level.
+        PullUntil(() => wheelie.rotation_amount > 5 && !wheelie.down);
+        c.last_dt = System.DateTime.Now.AddSeconds(-3);
+        PullUntil(() => c.pulling_status == Status.finished);
+        Assert.Equal(0f, wheelie.rotation_amount);
+        Assert.InRange((wheelie.frame.localRotation.eulerAngles.x + 180) % 360 - 180, -0.01f, 0.01f);
     }
 
     [Fact]
@@ -303,7 +328,8 @@ public class TrackTests : World {
 
     [Fact]
     public void ABrokenAxleEndsThePullWithBentWheels() {
-        Arrive("Ford8000");
+        // The explosion clip may be left out.
+        Arrive("Ford8000", prefab: p => p.GetComponent<SoundController>().engineExplosion = null);
         c.cause_break_wheel = true;
         c.break_distance = 10f;
         Do("PullButton");

@@ -168,6 +168,8 @@ namespace UnityEngine {
 
         public Vector3 forward { get { return rotation * Vector3.forward; } }
 
+        public Vector3 InverseTransformPoint(Vector3 point) { return Quaternion.Inverse(rotation) * (point - position); }
+
         public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
 
         public void RotateAround(Vector3 point, Vector3 axis, float angle) {
