@@ -681,74 +681,72 @@ public class Controller : MonoBehaviour
     {
         pulling_interface.SetActive(false);
 
-        List<float> neg_num = new List<float>();
-        List<float> pos_num = new List<float>();  
-        float diff_mult = 1f;
-
-        diff_mult = difficulty_multipliers[sc.competition_level];
+        List<float> below_300_results = new List<float>();
+        List<float> pulloff_results = new List<float>();  
+        float diff_mult = difficulty_multipliers[sc.competition_level];
         
         #region pulloff/normal round results
         pull_distance = sled.position.z * 3.2808f;
 
         if (pulloff_round)
         {
-            neg_num = sc.place_results;
+            below_300_results = sc.place_results;
 
             // Pull-off field size: six slots minus the non-pull-off results carried over, minus
             // one for the player. With 3 carried results, 2 rivals are rolled.
-            int rand = 6 - neg_num.Count - 1;
+            int rivals_to_roll = 6 - below_300_results.Count - 1;
 
-            for (int i = 0; i < rand; i++)
+            for (int i = 0; i < rivals_to_roll; i++)
             {
                 // A rival distance is uniform 0..250 times 1..2 times the level multiplier, capped
                 // at a random 320-325 ft. Grand National can reach 750 before the cap, so most
                 // cap-level results count as pull-offs.
-                float tmp = Mathf.Clamp(UnityEngine.Random.Range(0f, 250f) * UnityEngine.Random.Range(1f, 2f) * diff_mult, 0f, UnityEngine.Random.Range(320f, 325f));
-                pos_num.Add(tmp);
+                float rival_distance = Mathf.Clamp(UnityEngine.Random.Range(0f, 250f) * UnityEngine.Random.Range(1f, 2f) * diff_mult, 0f, UnityEngine.Random.Range(320f, 325f));
+                pulloff_results.Add(rival_distance);
             }
 
-            pos_num.Add(pull_distance);
+            pulloff_results.Add(pull_distance);
         }
         else
         {
             for (int i = 0; i < 5; i++)
             {
-                float tmp = Mathf.Clamp(UnityEngine.Random.Range(0f, 250f) * UnityEngine.Random.Range(1f, 2f) * diff_mult, 0f, UnityEngine.Random.Range(320f, 325f));
+                float rival_distance = Mathf.Clamp(UnityEngine.Random.Range(0f, 250f) * UnityEngine.Random.Range(1f, 2f) * diff_mult, 0f, UnityEngine.Random.Range(320f, 325f));
 
-                if (tmp >= 300f)
+                if (rival_distance >= 300f)
                 {
-                    pos_num.Add(tmp);
+                    pulloff_results.Add(rival_distance);
                 }
                 else
                 {
-                    neg_num.Add(tmp);
+                    below_300_results.Add(rival_distance);
                 }
             }
 
             if (pull_distance >= 300f)
             {
-                pos_num.Add(pull_distance);
+                pulloff_results.Add(pull_distance);
             }
             else
             {
-                neg_num.Add(pull_distance);
+                below_300_results.Add(pull_distance);
             }
         }
        #endregion
 
         #region sorting
-        neg_num.Sort();
-        neg_num.Reverse();
-        pos_num.Sort();
-        pos_num.Reverse();
+        below_300_results.Sort();
+        below_300_results.Reverse();
+        pulloff_results.Sort();
+        pulloff_results.Reverse();
         #endregion
         
         int place = 0;
-        for (int j = 0; j < pos_num.Count; j++)
+        for (int j = 0; j < pulloff_results.Count; j++)
         {
             if (j == 0)
             {
-                if (pos_num[j] == pull_distance)
+                if (pulloff_results[j] == pull_distance)
                 {
                     results1.color = Color.red;
                 }
@@ -756,11 +754,11 @@ public class Controller : MonoBehaviour
                 {
                     results1.color = Color.white;
                 }
-                results1.text = pos_num[j].ToString("f1") + " FT PULLOFF";
+                results1.text = pulloff_results[j].ToString("f1") + " FT PULLOFF";
             }
             else if (j == 1)
             {
-                if (pos_num[j] == pull_distance)
+                if (pulloff_results[j] == pull_distance)
                 {
                     results2.color = Color.red;
                 }
@@ -768,11 +766,11 @@ public class Controller : MonoBehaviour
                 {
                     results2.color = Color.white;
                 }
-                results2.text = pos_num[j].ToString("f1") + " FT PULLOFF";
+                results2.text = pulloff_results[j].ToString("f1") + " FT PULLOFF";
             }
             else if (j == 2)
             {
-                if (pos_num[j] == pull_distance)
+                if (pulloff_results[j] == pull_distance)
                 {
                     results3.color = Color.red;
                 }
@@ -780,11 +778,11 @@ public class Controller : MonoBehaviour
                 {
                     results3.color = Color.white;
                 }
-                results3.text = pos_num[j].ToString("f1") + " FT PULLOFF";
+                results3.text = pulloff_results[j].ToString("f1") + " FT PULLOFF";
             }
             else if (j == 3)
             {
-                if (pos_num[j] == pull_distance)
+                if (pulloff_results[j] == pull_distance)
                 {
                     results4.color = Color.red;
                 }
@@ -792,11 +790,11 @@ public class Controller : MonoBehaviour
                 {
                     results4.color = Color.white;
                 }
-                results4.text = pos_num[j].ToString("f1") + " FT PULLOFF";
+                results4.text = pulloff_results[j].ToString("f1") + " FT PULLOFF";
             }
             else if (j == 4)
             {
-                if (pos_num[j] == pull_distance)
+                if (pulloff_results[j] == pull_distance)
                 {
                     results5.color = Color.red;
                 }
@@ -804,11 +802,11 @@ public class Controller : MonoBehaviour
                 {
                     results5.color = Color.white;
                 }
-                results5.text = pos_num[j].ToString("f1") + " FT PULLOFF";
+                results5.text = pulloff_results[j].ToString("f1") + " FT PULLOFF";
             }
             else if (j == 5)
             {
-                if (pos_num[j] == pull_distance)
+                if (pulloff_results[j] == pull_distance)
                 {
                     results6.color = Color.red;
                 }
@@ -816,23 +814,23 @@ public class Controller : MonoBehaviour
                 {
                     results6.color = Color.white;
                 }
-                results6.text = pos_num[j].ToString("f1") + " FT PULLOFF";
+                results6.text = pulloff_results[j].ToString("f1") + " FT PULLOFF";
             }
 
-            if (pos_num[j] == pull_distance)
+            if (pulloff_results[j] == pull_distance)
             {
                 place = j + 1;
             }
         }
 
-        for (int z = 0; z < neg_num.Count; z++)
+        for (int z = 0; z < below_300_results.Count; z++)
         {                                                   
             // Below-300 results fill the display rows after the pull-off rows. Since z starts at
-            // 0, any case whose index minus pos_num.Count is negative can never match, so those
-            // rows keep their pull-off text.
-            if (z == (0 - pos_num.Count))
+            // 0, any case whose index minus pulloff_results.Count is negative can never match, so
+            // those rows keep their pull-off text.
+            if (z == (0 - pulloff_results.Count))
             {
-                if (neg_num[z] == pull_distance)
+                if (below_300_results[z] == pull_distance)
                 {
                     results1.color = Color.red;
                 }
@@ -840,11 +838,11 @@ public class Controller : MonoBehaviour
                 {
                     results1.color = Color.white;
                 }
-                results1.text = neg_num[z].ToString("f1") + " FT";
+                results1.text = below_300_results[z].ToString("f1") + " FT";
             }
-            else if (z == (1 - pos_num.Count))
+            else if (z == (1 - pulloff_results.Count))
             {
-                if (neg_num[z] == pull_distance)
+                if (below_300_results[z] == pull_distance)
                 {
                     results2.color = Color.red;
                 }
@@ -852,11 +850,11 @@ public class Controller : MonoBehaviour
                 {
                     results2.color = Color.white;
                 }
-                results2.text = neg_num[z].ToString("f1") + " FT";
+                results2.text = below_300_results[z].ToString("f1") + " FT";
             }
-            else if (z == (2 - pos_num.Count))
+            else if (z == (2 - pulloff_results.Count))
             {
-                if (neg_num[z] == pull_distance)
+                if (below_300_results[z] == pull_distance)
                 {
                     results3.color = Color.red;
                 }
@@ -864,11 +862,11 @@ public class Controller : MonoBehaviour
                 {
                     results3.color = Color.white;
                 }
-                results3.text = neg_num[z].ToString("f1") + " FT";
+                results3.text = below_300_results[z].ToString("f1") + " FT";
             }
-            else if (z == (3 - pos_num.Count))
+            else if (z == (3 - pulloff_results.Count))
             {
-                if (neg_num[z] == pull_distance)
+                if (below_300_results[z] == pull_distance)
                 {
                     results4.color = Color.red;
                 }
@@ -876,11 +874,11 @@ public class Controller : MonoBehaviour
                 {
                     results4.color = Color.white;
                 }
-                results4.text = neg_num[z].ToString("f1") + " FT";
+                results4.text = below_300_results[z].ToString("f1") + " FT";
             }
-            else if (z == (4 - pos_num.Count))
+            else if (z == (4 - pulloff_results.Count))
             {
-                if (neg_num[z] == pull_distance)
+                if (below_300_results[z] == pull_distance)
                 {
                     results5.color = Color.red;
                 }
@@ -888,11 +886,11 @@ public class Controller : MonoBehaviour
                 {
                     results5.color = Color.white;
                 }
-                results5.text = neg_num[z].ToString("f1") + " FT";
+                results5.text = below_300_results[z].ToString("f1") + " FT";
             }
-            else if (z == (5 - pos_num.Count))
+            else if (z == (5 - pulloff_results.Count))
             {
-                if (neg_num[z] == pull_distance)
+                if (below_300_results[z] == pull_distance)
                 {
                     results6.color = Color.red;
                 }
@@ -900,24 +898,24 @@ public class Controller : MonoBehaviour
                 {
                     results6.color = Color.white;
                 }
-                results6.text = neg_num[z].ToString("f1") + " FT";
+                results6.text = below_300_results[z].ToString("f1") + " FT";
             }
 
-            if (neg_num[z] == pull_distance)
+            if (below_300_results[z] == pull_distance)
             {
                 // Overall place counts every pull-off finisher ahead of the below-300 list.
-                place = z + pos_num.Count + 1;
+                place = z + pulloff_results.Count + 1;
             }
         }
 
         // A pull-off is offered only on a normal round where the player reached 300 ft and at
         // least one rival did too. The below-300 results are stored so the next load can rebuild
         // the lower placings.
-        if (!pulloff_round && pull_distance >= 300f && pos_num.Count > 1)
+        if (!pulloff_round && pull_distance >= 300f && pulloff_results.Count > 1)
         {
             pulloff_round = true;
             sc.pulloff_round = true;
-            sc.place_results = neg_num;
+            sc.place_results = below_300_results;
 
             pulloff_button.SetActive(true);
             pull_again_button.SetActive(false);
