@@ -193,10 +193,7 @@ public class GarageController : MonoBehaviour {
 		}
 
 		if(price <= player_money) {
-			VehicleStats orig_vs = GetVehicleStats(chosen_vehicle);
-			// Only reassigns the local; the stored stats and save are left unchanged, and only the
-			// money is deducted.
-			orig_vs = vs;
+			// Only the money is deducted; the caller raises the stage and saves.
 			player_money = player_money - price;
 
 			return true;
@@ -264,21 +261,21 @@ public class GarageController : MonoBehaviour {
 			// Booleans are stored as 0 or 1.
 			PlayerPrefs.SetInt(key + ":is_owned", Convert.ToInt32(vs.is_owned));
 			
-			PlayerPrefs.SetInt(key + ":engine_level_1", Convert.ToInt32(vs.engine_level_1));
-			PlayerPrefs.SetInt(key + ":engine_level_2", Convert.ToInt32(vs.engine_level_2));
-			PlayerPrefs.SetInt(key + ":engine_level_3", Convert.ToInt32(vs.engine_level_3));
+			PlayerPrefs.SetInt(key + ":engine_level_1", vs.engine_level_1);
+			PlayerPrefs.SetInt(key + ":engine_level_2", vs.engine_level_2);
+			PlayerPrefs.SetInt(key + ":engine_level_3", vs.engine_level_3);
 			
-			PlayerPrefs.SetInt(key + ":fi_level_1", Convert.ToInt32(vs.fi_level_1));
-			PlayerPrefs.SetInt(key + ":fi_level_2", Convert.ToInt32(vs.fi_level_2));
-			PlayerPrefs.SetInt(key + ":fi_level_3", Convert.ToInt32(vs.fi_level_3));
+			PlayerPrefs.SetInt(key + ":fi_level_1", vs.fi_level_1);
+			PlayerPrefs.SetInt(key + ":fi_level_2", vs.fi_level_2);
+			PlayerPrefs.SetInt(key + ":fi_level_3", vs.fi_level_3);
 			
-			PlayerPrefs.SetInt(key + ":fuel_system_level_1", Convert.ToInt32(vs.fuel_system_level_1));
-			PlayerPrefs.SetInt(key + ":fuel_system_level_2", Convert.ToInt32(vs.fuel_system_level_2));
-			PlayerPrefs.SetInt(key + ":fuel_system_level_3", Convert.ToInt32(vs.fuel_system_level_3));
+			PlayerPrefs.SetInt(key + ":fuel_system_level_1", vs.fuel_system_level_1);
+			PlayerPrefs.SetInt(key + ":fuel_system_level_2", vs.fuel_system_level_2);
+			PlayerPrefs.SetInt(key + ":fuel_system_level_3", vs.fuel_system_level_3);
 			
-			PlayerPrefs.SetInt(key + ":other_level_1", Convert.ToInt32(vs.other_level_1));
-			PlayerPrefs.SetInt(key + ":other_level_2", Convert.ToInt32(vs.other_level_2));
-			PlayerPrefs.SetInt(key + ":other_level_3", Convert.ToInt32(vs.other_level_3));
+			PlayerPrefs.SetInt(key + ":other_level_1", vs.other_level_1);
+			PlayerPrefs.SetInt(key + ":other_level_2", vs.other_level_2);
+			PlayerPrefs.SetInt(key + ":other_level_3", vs.other_level_3);
 		}
 
 		PlayerPrefs.Save();
@@ -340,24 +337,24 @@ public class GarageController : MonoBehaviour {
 		QualitySettings.SetQualityLevel(quality_level, false);
 	}
 
-	public int GetVehiclePrice(string chosen_class) {
-		if(string.Equals(chosen_class, "Garden")) {
+	public int GetVehiclePrice(string vehicle_class) {
+		if(string.Equals(vehicle_class, "Garden")) {
 			return 50000;
-		} else if(string.Equals(chosen_class, "Work Stock Truck")) {
+		} else if(string.Equals(vehicle_class, "Work Stock Truck")) {
 			return 75000;
-		} else if(string.Equals(chosen_class, "Super Farm")) {
+		} else if(string.Equals(vehicle_class, "Super Farm")) {
 			return 75000;
-		} else if(string.Equals(chosen_class, "Mini Modified")) {
+		} else if(string.Equals(vehicle_class, "Mini Modified")) {
 			return 100000;
-		} else if(string.Equals(chosen_class, "Super Stock Truck")) {
+		} else if(string.Equals(vehicle_class, "Super Stock Truck")) {
 			return 150000;
-		} else if(string.Equals(chosen_class, "Super Stock")) {
+		} else if(string.Equals(vehicle_class, "Super Stock")) {
 			return 150000;
-		} else if(string.Equals(chosen_class, "Limited Modified")) {
+		} else if(string.Equals(vehicle_class, "Limited Modified")) {
 			return 250000;
-		} else if(string.Equals(chosen_class, "Super Semi")) {
+		} else if(string.Equals(vehicle_class, "Super Semi")) {
 			return 360000;
-		} else if(string.Equals(chosen_class, "Unlimited Modified")) {
+		} else if(string.Equals(vehicle_class, "Unlimited Modified")) {
 			return 360000;
 		}
 
