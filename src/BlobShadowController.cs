@@ -2,17 +2,17 @@ using UnityEngine;
 
 public class BlobShadowController : MonoBehaviour
 {
-    Transform mTranform;
+    Transform mTransform;
     void Start()
     {
-        mTranform = transform;
+        mTransform = transform;
     }
 
     void Update()
     {
         // Stays a fixed height above the parent, whatever the parent's tilt.
-        mTranform.position = mTranform.parent.position + Vector3.up * 8.246965f;
+        mTransform.position = mTransform.parent.position + Vector3.up * 8.246965f;
         // Faces straight down and turns with the parent's heading.
-        mTranform.rotation = Quaternion.LookRotation(-Vector3.up, mTranform.parent.forward);
+        mTransform.rotation = Quaternion.LookRotation(-Vector3.up, mTransform.parent.forward);
     }
 }
