@@ -124,7 +124,7 @@ public class Controller : MonoBehaviour
     #region pull start and stat functions
     void Start()
     {
-        Screen.sleepTimeout = -1;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         Application.targetFrameRate = 20;
         start_timer = 3.0f;
 

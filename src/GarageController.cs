@@ -47,8 +47,8 @@ public class GarageController : MonoBehaviour {
 
 	void Start () {
 		Application.targetFrameRate = 30;
-		// -1 keeps the screen from dimming while in the garage.
-		Screen.sleepTimeout = -1;
+		// Keeps the screen from dimming while in the garage.
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		// Reuses an existing SceneController that carries over between scenes; a new one is
 		// created only when none exists.
 		if(GameObject.FindGameObjectWithTag("SceneController") == null) {

@@ -297,6 +297,10 @@ namespace UnityEngine {
         public static int height { get { return 480; } }
     }
 
+    public static class SleepTimeout {
+        public const int NeverSleep = -1;
+    }
+
     public static class Debug {
         public static void Log(object message) { Engine.log(message == null ? "Null" : message.ToString()); }
     }
